@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Vista.PassManagement.ICal.InternetCalendar
+{
+    class Calendar
+    {
+        private readonly List<Event> _events = new List<Event>();
+
+        private const string Header = "BEGIN:VCALENDAR\r\n"
+                                      + "VERSION:2.0\r\n"
+                                      + "PRODID:-//Example//iCal Connector//EN\r\n";
+
+        private const string Footer = "END:VCALENDAR\r\n";
+
+        public void AddEvent(Event e)
+        {
+            _events.Add(e);    
+        }
+
+        private string Escape(string calString)
+        {
+            return calString.Replace(",", "\\,").Replace(";", "\\;");
+        }
+
+        private string Fold(string escapedString)
+        {
+            StringBuilder sb = new StringBuilder();
+            var writtenBytes = 0;
+            foreach (var c in escapedString)
+            {
+                sb.Append(c);
+                // Counts bytes, not chars, so a two-byte letter advances the count by 2 and
+                // multibyte text still folds before the line limit.
+                writtenBytes += Encoding.UTF8.GetByteCount(c.ToString());
+                if (c == '\n' )
+                    writtenBytes = 0;
+ 
+                // Breaks a line once 73 UTF-8 bytes are written; the inserted CRLF plus space
+                // starts the next line, counted as one byte.
+                if (writtenBytes >= 73)
+                {
+                    sb.Append("\r\n ");
+                    writtenBytes = 1;
+                }
+            }
+            return sb.ToString();
+        }
+
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append(Header);
+            foreach (var e in _events)
+            {
+                sb.Append(e);
+            }
+            sb.Append(Footer);
+            // Escaping runs on the whole assembled text, so commas and semicolons in property
+            // values and in the PRODID line all get a backslash.
+            return Fold(Escape(sb.ToString()));
+        }
+    }
+}
