@@ -73,6 +73,7 @@ namespace Vista.PassManagement.ICal.Tests
             Assert.Contains("\r\nDTSTART:20261220T193000\r\n", ics);
             Assert.Contains("\r\nDTEND:20261220T213500\r\n", ics);
             Assert.Contains("\r\nLOCATION:High Street 12\r\n", ics);
+            Assert.Contains("\r\nGEO:40.4153;-3.7074\r\n", ics);
             Assert.Contains(@"DESCRIPTION:Thanks\,\n\nYour tickets:\nTickets: 2 Adult\, 1 Child\nSeats: F12\, F14\, F13\n"
                             + @"Screen: 3\n\nGetting here:\n\nBus 5\nCar park B" + "\r\n", ics);
             Assert.Contains("\r\nSUMMARY:Night/Day\r\n", Unfold(Text(passes[1])));

@@ -19,9 +19,9 @@ namespace Vista.PassManagement.ICal.InternetCalendar
             _events.Add(e);    
         }
 
-        private string Escape(string calString)
+        internal static string Escape(string calString)
         {
-            return calString.Replace(",", "\\,").Replace(";", "\\;");
+            return calString?.Replace(",", "\\,").Replace(";", "\\;");
         }
 
         private string Fold(string escapedString)
@@ -57,9 +57,8 @@ namespace Vista.PassManagement.ICal.InternetCalendar
                 sb.Append(e);
             }
             sb.Append(Footer);
-            // Escaping runs on the whole assembled text, so commas and semicolons in property
-            // values and in the PRODID line all get a backslash.
-            return Fold(Escape(sb.ToString()));
+            // Events escape their text values, so structural separators such as GEO's semicolon stay.
+            return Fold(sb.ToString());
         }
     }
 }

@@ -50,12 +50,12 @@ namespace Vista.PassManagement.ICal.InternetCalendar
             sb.AppendFormat("DTSTAMP:{0}\r\n", _timeStamp.ToString((@"yyyyMMddTHHmmss")));
             sb.AppendFormat("DTSTART:{0}\r\n", Start.ToString((@"yyyyMMddTHHmmss")));
             sb.AppendFormat("DTEND:{0}\r\n", End.ToString((@"yyyyMMddTHHmmss")));
-            sb.AppendFormat("LOCATION:{0}\r\n", Location);
+            sb.AppendFormat("LOCATION:{0}\r\n", Calendar.Escape(Location));
             // Invariant culture keeps a dot as decimal mark, so 51.5 never becomes "51,5" and
             // clashes with the semicolon separating latitude from longitude.
             sb.AppendFormat("GEO:{0};{1}\r\n", Latitude.ToString(CultureInfo.InvariantCulture), Longitude.ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat("SUMMARY:{0}\r\n", Summary);
-            sb.AppendFormat("DESCRIPTION:{0}\r\n", Description);
+            sb.AppendFormat("SUMMARY:{0}\r\n", Calendar.Escape(Summary));
+            sb.AppendFormat("DESCRIPTION:{0}\r\n", Calendar.Escape(Description));
             sb.Append(Footer);
           
             return sb.ToString();
