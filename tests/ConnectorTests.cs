@@ -106,12 +106,15 @@ namespace Vista.PassManagement.ICal.Tests
         [Fact]
         public void GetPasses_FoldsLongLinesAndEscapesSeparators()
         {
-            var filmName = string.Concat(Enumerable.Repeat("Ñandú; el, ", 20));
+            // "SUMMARY:" plus 64 letters fills a line to 72 bytes; an emoji there straddles the fold.
+            var filmNames = new[] {string.Concat(Enumerable.Repeat("Ñandú; el, ", 20)), new string('x', 64), new string('x', 64) + "🎬"};
 
-            var ics = Text(GetPasses(BareSession(filmName))[0]);
-
-            Assert.All(ics.Split("\r\n"), line => Assert.True(Encoding.UTF8.GetByteCount(line) <= 75, line));
-            Assert.Contains("\r\nSUMMARY:" + filmName.Replace(",", "\\,").Replace(";", "\\;") + "\r\n", Unfold(ics));
+            foreach (var (filmName, pass) in filmNames.Zip(GetPasses(filmNames.Select(BareSession).ToArray())))
+            {
+                var ics = Text(pass);
+                Assert.All(ics.Split("\r\n"), line => Assert.True(Encoding.UTF8.GetByteCount(line) <= 75 && !line.Contains('\r'), line));
+                Assert.Contains("\r\nSUMMARY:" + filmName.Replace(",", "\\,").Replace(";", "\\;") + "\r\n", Unfold(ics));
+            }
         }
     }
 }

@@ -30,6 +30,12 @@ namespace Vista.PassManagement.ICal.InternetCalendar
             var writtenBytes = 0;
             foreach (var c in escapedString)
             {
+                // A surrogate pair, counted 3 bytes a half, is never split: fold before it unless it fits.
+                if (char.IsHighSurrogate(c) && writtenBytes + 6 > 75)
+                {
+                    sb.Append("\r\n ");
+                    writtenBytes = 1;
+                }
                 sb.Append(c);
                 // Counts bytes, not chars, so a two-byte letter advances the count by 2 and
                 // multibyte text still folds before the line limit.
@@ -37,9 +43,9 @@ namespace Vista.PassManagement.ICal.InternetCalendar
                 if (c == '\n' )
                     writtenBytes = 0;
  
-                // Breaks a line once 73 UTF-8 bytes are written; the inserted CRLF plus space
-                // starts the next line, counted as one byte.
-                if (writtenBytes >= 73)
+                // Breaks a line once 73 UTF-8 bytes are written, but never between CR and LF; the
+                // inserted CRLF plus space starts the next line, counted as one byte.
+                if (writtenBytes >= 73 && c != '\r')
                 {
                     sb.Append("\r\n ");
                     writtenBytes = 1;
