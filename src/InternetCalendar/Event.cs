@@ -47,9 +47,9 @@ namespace Vista.PassManagement.ICal.InternetCalendar
             sb.Append(Header);
             // Times are written without a zone suffix, so calendar apps read them as floating
             // local times; DTSTAMP uses the server clock at construction.
-            sb.AppendFormat("DTSTAMP:{0}\r\n", _timeStamp.ToString((@"yyyyMMddTHHmmss")));
-            sb.AppendFormat("DTSTART:{0}\r\n", Start.ToString((@"yyyyMMddTHHmmss")));
-            sb.AppendFormat("DTEND:{0}\r\n", End.ToString((@"yyyyMMddTHHmmss")));
+            sb.AppendFormat("DTSTAMP:{0}\r\n", _timeStamp.ToString(@"yyyyMMddTHHmmss"));
+            sb.AppendFormat("DTSTART:{0}\r\n", Start.ToString(@"yyyyMMddTHHmmss"));
+            sb.AppendFormat("DTEND:{0}\r\n", End.ToString(@"yyyyMMddTHHmmss"));
             sb.AppendFormat("LOCATION:{0}\r\n", Calendar.Escape(Location));
             // Invariant culture keeps a dot as decimal mark, so 51.5 never becomes "51,5" and
             // clashes with the semicolon separating latitude from longitude.
