@@ -103,8 +103,7 @@ namespace Vista.PassManagement.ICal.PassGeneration
             var ticketItems =
                 from t in tickets
                 group t by t.TicketTypeName into g
-                let count = g.Count()
-                select new { g.Key, Count = count };
+                select new { g.Key, Count = g.Count() };
 
             var sb = new StringBuilder();
 
@@ -137,9 +136,7 @@ namespace Vista.PassManagement.ICal.PassGeneration
             // Invalid file-name characters split the name and the pieces join with underscores, so
             // "A/B" becomes "A_B"; trailing dots are removed too.
             string[] components = filmName.Split(invalidChars, StringSplitOptions.RemoveEmptyEntries);
-            string recomposed = string.Join("_", components).TrimEnd('.');
-
-            return recomposed;
+            return string.Join("_", components).TrimEnd('.');
         }
     }
 }
