@@ -125,8 +125,8 @@ namespace Vista.PassManagement.ICal.PassGeneration
 
         private Pass CalendarToPass(Calendar calendar, string filmName)
         {
-            var userFriendlyfilmName = RemoveInvalidCharsFromFileName(filmName);
-            return new Pass("iCal", ".ics", Encoding.UTF8.GetBytes(calendar.ToString()), userFriendlyfilmName);
+            var userFriendlyFilmName = RemoveInvalidCharsFromFileName(filmName);
+            return new Pass("iCal", ".ics", Encoding.UTF8.GetBytes(calendar.ToString()), userFriendlyFilmName);
         }
 
         private string RemoveInvalidCharsFromFileName(string filmName)
